@@ -51,7 +51,7 @@ namespace Lamingtons_Zero
                 credits.Add( temp );
             }
 
-            GameCore.ActionPromptManager.AddPrompt( PromptPosition.BottomCenter,
+            GameCore.ActionPromptManager.AddPrompt( PromptPosition.Lower,
                         new ActionPromptBlinking( this, "", Buttons.B, "Back", 1.0f, Color.LightGray ) );
 
             GameCore.SoundManager.PlayMusic( "Music_GameWon", false);

@@ -20,7 +20,7 @@ namespace Lamingtons_Zero
         private Texture2D backgroundTexture = null;
 
         public DisconnectScreen()
-            : base(ScreenType.Modal, ScreenAlphaType.Update)
+            : base(ScreenType.Disconnect, ScreenAlphaType.Transparent)
         {
             // This subscription is never removed here, so the screen stays referenced by the input
             // manager.

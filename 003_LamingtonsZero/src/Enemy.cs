@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using ObdaRix.Configuration;
-using ObdaRix.Configuration.Serialization;
 using ObdaRix.Helper;
 using ObdaRix.World;
 using Microsoft.Xna.Framework;
@@ -9,10 +7,6 @@ using Microsoft.Xna.Framework.Input;
 using ObdaRix.Input;
 using ObdaRix.Render;
 using Microsoft.Xna.Framework.Graphics;
-using ObdaRix.Display;
-using ObdaRix.Math;
-using ObdaRix.Collision;
-using ObdaRix.Parsing;
 using ObdaRix.View;
 using ObdaRix;
 using Microsoft.Xna.Framework.Content;
@@ -637,7 +631,7 @@ namespace Lamingtons_Zero
             Color glow = GetGlow(lerpPoint);
             Color idle = new Color(Color.White, lerpPoint);
             if ((behaviorShoot != null) && behaviorShoot.DoShoot && !IsFrozen &&
-                !MyGameCore.GameManager.GameplayScreen.LevelEnding && GameCore.PauseState == PauseState.Running)
+                !MyGameCore.GameManager.GameplayScreen.LevelEnding && GameCore.PauseState == PauseState.InGame)
             {
                 // This is a random shake of up to one unit on X and Y, shown while the enemy is
                 // charging a shot.

@@ -65,7 +65,7 @@ namespace Lamingtons_Zero
         /// Sets up the gameplay screen with fading in
         /// </summary>
         public GameplayScreen()
-            : base(ScreenType.Transparent, ScreenAlphaType.FadeIn)
+            : base(ScreenType.Gameplay, ScreenAlphaType.Opaque)
         {
         }
 
@@ -195,7 +195,7 @@ namespace Lamingtons_Zero
         /// </summary>
         public void OnPauseStateChange(object sender, EventArgs e)
         {
-            if(GameCore.PauseState == PauseState.Playing)
+            if(GameCore.PauseState == PauseState.InGame)
             {
                 GameCore.WorldManager.IsCurrentWorldActive = true;
             }
@@ -221,7 +221,7 @@ namespace Lamingtons_Zero
             base.Update(gameTime, bestAvailableState);
 
             // Only update the game if we don't have a more important screen currently being shown
-            if (GameCore.PauseState != PauseState.Playing || bestAvailableState != ScreenState.Active)
+            if (GameCore.PauseState != PauseState.InGame || bestAvailableState != ScreenState.VisibleAndActive)
             {
                 // While paused or covered by another screen, the level timers, spawning and
                 // takeover all stand still.
@@ -376,12 +376,12 @@ namespace Lamingtons_Zero
                         break;
                     }
 
-                    if (tutorial.type == Level.TutorialType.Single && MyGameCore.GameManager.PlayMode == PlayMode.TwoPlayer)
+                    if (tutorial.type == Level.TutorialType.OnePlayer && MyGameCore.GameManager.PlayMode == PlayMode.TwoPlayer)
                     {
                         continue;
                     }
 
-                    if (tutorial.type != Level.TutorialType.TwoPlayer || MyGameCore.GameManager.PlayMode != PlayMode.SinglePlayer)
+                    if (tutorial.type != Level.TutorialType.TwoPlayer || MyGameCore.GameManager.PlayMode != PlayMode.OnePlayer)
                     {
                         break;
                     }
@@ -713,7 +713,7 @@ namespace Lamingtons_Zero
             // enemies are weak to Paw or Snout only, chosen with equal odds.
             if (GameCore.Random.NextDouble() < CurrentLevel.EnemyChance.colored)
             {
-                var options = new[] { DamageType.Paw, DamageType.Snout };
+                var options = new[] { DamageType.Blue, DamageType.Red };
                 damageType = options[GameCore.Random.Next(0, options.Length)];
             }
 

@@ -10,9 +10,7 @@ using Microsoft.Xna.Framework.Storage;
 
 using ObdaRix;
 using ObdaRix.Helper;
-using ObdaRix.Components;
 
-using MyGameCore;
 
 #endregion
 

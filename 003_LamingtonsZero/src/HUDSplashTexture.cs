@@ -10,10 +10,8 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
 
 using ObdaRix;
-using ObdaRix.Components;
 using ObdaRix.Helper;
 
-using MyGameCore;
 #endregion
 
 namespace Lamingtons_Zero

@@ -48,7 +48,7 @@ namespace Lamingtons_Zero
 
             // The prompt is registered with this screen as its owner, so it appears along with
             // this screen.
-            GameCore.ActionPromptManager.AddPrompt(PromptPosition.BottomCenter, new ActionPrompt(this, "", Buttons.LeftStick, "Select Level     ",
+            GameCore.ActionPromptManager.AddPrompt(PromptPosition.Lower, new ActionPrompt(this, "", Buttons.LeftStick, "Select Level     ",
                                                                                        Buttons.B, "Back"));
 
             GameCore.SoundManager.PlayMusic("Music_Menu", false);

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 
 using ObdaRix.Graphics;
 using ObdaRix.Helper;
@@ -51,7 +50,7 @@ namespace Lamingtons_Zero
         ScoreDisplay scoreDisplay;
 
         public LevelOverScreen()
-            : base(ScreenAlphaType.PopUp)
+            : base(ScreenAlphaType.Transparent)
         {
             gameResult = MyGameCore.GameManager.GameResult;
             timeElapsed = 0f;
@@ -256,7 +255,7 @@ namespace Lamingtons_Zero
             switch (gameResult)
             {
                 case GameResult.LevelWon:
-                    GameCore.ActionPromptManager.AddPrompt(PromptPosition.Bottom,
+                    GameCore.ActionPromptManager.AddPrompt(PromptPosition.Lower,
                        new ActionPromptBlinking(this,
                        "",
                        Buttons.A,
@@ -267,7 +266,7 @@ namespace Lamingtons_Zero
                     break;
 
                 case GameResult.LevelLost:
-                    GameCore.ActionPromptManager.AddPrompt(PromptPosition.BottomLeft,
+                    GameCore.ActionPromptManager.AddPrompt(PromptPosition.Lower2,
                         new ActionPromptBlinking(this,
                         "",
                         Buttons.A,
@@ -275,7 +274,7 @@ namespace Lamingtons_Zero
                         1.0f,
                         Color.LightGray));
 
-                    GameCore.ActionPromptManager.AddPrompt(PromptPosition.Bottom,
+                    GameCore.ActionPromptManager.AddPrompt(PromptPosition.Lower,
                        new ActionPromptBlinking(this,
                        "",
                        Buttons.B,
@@ -287,7 +286,7 @@ namespace Lamingtons_Zero
 
                 case GameResult.GameWon:
 
-                    GameCore.ActionPromptManager.AddPrompt(PromptPosition.Bottom,
+                    GameCore.ActionPromptManager.AddPrompt(PromptPosition.Lower,
                        new ActionPromptBlinking(this,
                        "",
                        Buttons.A,

@@ -89,7 +89,7 @@ namespace Lamingtons_Zero
             texTitle = content.Load<Texture2D>("images/menus/gameTitle");
             texWheel = content.Load<Texture2D>("images/menus/rotatingWheel");
 
-            GameCore.ActionPromptManager.AddPrompt(PromptPosition.Bottom,
+            GameCore.ActionPromptManager.AddPrompt(PromptPosition.Lower,
                 new ActionPrompt(this, "", Buttons.LeftStick, "Move     ", Buttons.A, "Select"));
 
             StartMusic();

@@ -6,8 +6,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using ObdaRix.Render;
 using ObdaRix.View;
-using ObdaRix.Effect;
-using ObdaRix.Effect.BasicEffect;
 using ObdaRix.Helper;
 
 namespace Lamingtons_Zero

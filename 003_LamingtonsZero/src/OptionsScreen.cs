@@ -114,7 +114,7 @@ namespace Lamingtons_Zero
             texHeading     = gameContent.Load<Texture2D>( "images/menus/optionsmenu/options" );
 
             // The prompt is registered with this screen as owner.
-            GameCore.ActionPromptManager.AddPrompt( PromptPosition.BottomCenter, new ActionPrompt( this, "", Buttons.LeftStick, "Move     ", Buttons.A, "Select" ) );
+            GameCore.ActionPromptManager.AddPrompt( PromptPosition.Lower, new ActionPrompt( this, "", Buttons.LeftStick, "Move     ", Buttons.A, "Select" ) );
 
             base.LoadContent();
         }

@@ -1,6 +1,6 @@
 using System;
 using ObdaRix.Screen;
-using ObdaRix.GameCore;
+using ObdaRix;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
@@ -27,7 +27,7 @@ namespace Lamingtons_Zero
 
         #region CONSTRUCTION
         public PauseScreen()
-            : base(ScreenAlphaType.ONLY_OWN_SCREEN_CONTENT_BECOMES_TRANSPARENT)
+            : base(ScreenAlphaType.Transparent)
         {
             //Set Menu Entries to their defaut position
             verticalCentering = 0.55f;
@@ -65,7 +65,7 @@ namespace Lamingtons_Zero
 
             //Add Prompt
             GameCore.ActionPromptManager.AddPrompt(
-                PromptPosition.INFO_BAR,
+                PromptPosition.Lower,
                 new ActionPrompt(this, "", Buttons.LeftStick, "Move     ", Buttons.A, "Select")
             );
 

@@ -22,7 +22,7 @@ namespace Lamingtons_Zero
         /// Constructor
         /// </summary>
         public PlayerTwoDetectScreen(GameScreen nextScreen)
-            : base(ScreenAlphaType.MediumAlpha)
+            : base(ScreenAlphaType.Transparent)
         {
             this.nextScreen = nextScreen;
         }

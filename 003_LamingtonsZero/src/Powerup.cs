@@ -164,7 +164,7 @@ namespace Lamingtons_Zero
             {
                 LocalPlayer localPlayer = GameCore.WorldManager.LocalPlayer as LocalPlayer;
                 // The shot's side decides which weapon gets the new fire mode.
-                if (shot.DamageType == WeaponSide.Left)
+                if (shot.DamageType == DamageType.Blue)
                     localPlayer.LeftWeapon.FireMode = powerupType;
                 else
                     localPlayer.RightWeapon.FireMode = powerupType;

@@ -75,7 +75,7 @@ namespace Lamingtons_Zero
             Color color = Color.Gray;
             if (type == FireMode.Beam)
             {
-                color = damageType == DamageType.A ? MyGameCore.GameManager.Blue : MyGameCore.GameManager.Red;
+                color = damageType == DamageType.Blue ? MyGameCore.GameManager.Blue : MyGameCore.GameManager.Red;
             }
             else if (type == FireMode.Freeze)
             {

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using ObdaRix;
+using ObdaRix.Helper;
 
 namespace Lamingtons_Zero
 {

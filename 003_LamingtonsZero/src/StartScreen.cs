@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 
 using ObdaRix.Graphics;
 using ObdaRix.Helper;
@@ -63,7 +62,7 @@ namespace Lamingtons_Zero
 
             // The prompt is owned by this screen, so it belongs to this screen rather than the
             // next one.
-            GameCore.ActionPromptManager.AddPrompt(PromptPosition.Bottom,
+            GameCore.ActionPromptManager.AddPrompt(PromptPosition.Lower,
                 new ActionPromptBlinking(this,
                 "Press",
                 Buttons.Start,

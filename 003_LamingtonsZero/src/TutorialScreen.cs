@@ -43,7 +43,7 @@ namespace Lamingtons_Zero
 
         #region Constructor
         public TutorialScreen( Level.Tutorial _tutorial)
-            : base( ScreenAlphaType.SemiTransparent )
+            : base( ScreenAlphaType.Transparent )
         {
             tutorial = _tutorial;
         }
@@ -53,7 +53,7 @@ namespace Lamingtons_Zero
 
         public override void LoadContent()
         {
-            GameCore.ActionPromptManager.AddPrompt( PromptPosition.TopLeft, new ActionPrompt( this, tutorial.leftText, tutorial.leftControl, tutorial.middleText, tutorial.rightControl, tutorial.rightText ) );
+            GameCore.ActionPromptManager.AddPrompt( PromptPosition.Upper, new ActionPrompt( this, tutorial.leftText, tutorial.leftControl, tutorial.middleText, tutorial.rightControl, tutorial.rightText ) );
             backgroundTexture = ObdaRix.GameCore.Game.Content.Load<Texture2D>( "images/black" );
             
             // An empty path means no image. A failed load is swallowed and leaves the texture
@@ -128,7 +128,7 @@ namespace Lamingtons_Zero
                 if ( !continuePromptAdded )
                 {
                     continuePromptAdded = true;
-                    GameCore.ActionPromptManager.AddPrompt( PromptPosition.BottomCenter,
+                    GameCore.ActionPromptManager.AddPrompt( PromptPosition.Lower,
                         new ActionPromptBlinking( this, "", Buttons.A, "Continue", 1.0f, Color.LightGray ) );
                 }
             }

@@ -4,15 +4,10 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using ObdaRix.Audio;
-using ObdaRix.Effect;
+using ObdaRix;
 using ObdaRix.Helper;
 using ObdaRix.Input;
-using ObdaRix.Model;
-using ObdaRix.Model.Distortion;
-using ObdaRix.Physics;
 using ObdaRix.Render;
-using ObdaRix.Spatial;
 using ObdaRix.View;
 using ObdaRix.World;
 

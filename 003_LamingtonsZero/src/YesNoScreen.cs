@@ -29,14 +29,14 @@ namespace Lamingtons_Zero
         public event EventHandler<EventArgs> OnYes;
         public event EventHandler<EventArgs> OnNo;
 
-        public YesNoScreen(string _message) : base(ScreenAlphaType.Update)
+        public YesNoScreen(string _message) : base(ScreenAlphaType.Transparent)
         {
             message = _message;
         }
 
         public override void LoadContent()
         {
-            GameCore.ActionPromptManager.AddPrompt(PromptPosition.Top, new ActionPrompt(this, message));
+            GameCore.ActionPromptManager.AddPrompt(PromptPosition.Upper, new ActionPrompt(this, message));
             backgroundTexture = GameCore.Game.Content.Load<Texture2D>("images/black");
 
             base.LoadContent();
@@ -84,7 +84,7 @@ namespace Lamingtons_Zero
             if (timeElapsed > MIN_VIEW_TIME && !optionPromptAdded)
             {
                 optionPromptAdded = true;
-                GameCore.ActionPromptManager.AddPrompt(PromptPosition.Bottom,
+                GameCore.ActionPromptManager.AddPrompt(PromptPosition.Lower,
                     new ActionPromptBlinking(this, "", Buttons.A, "Continue     ", Buttons.B, "Cancel", 1.0f, Color.LightGray));
             }
         }

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 using ObdaRix.Fonts;
 using ObdaRix.Helper;
-using ObdaRix.Devices;
 
 namespace ObdaRix.Graphics
 {
@@ -112,7 +111,7 @@ namespace ObdaRix.Graphics
 				foreach (ActionPrompt prompt in item.Value)
 				{
 					// Prompts from screens that are not Active stay stored but are not drawn.
-					if (prompt.owner.ScreenState == ScreenState.Active)
+					if (prompt.owner.ScreenState == ScreenState.VisibleAndActive)
 						DrawPrompt((PromptPosition)item.Key, prompt, gameTime);
 				}
 			}

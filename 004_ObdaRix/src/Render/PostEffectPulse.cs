@@ -3,9 +3,7 @@ using System.Linq;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using GameCore;
 
-using GameTime = GameCore.GameTime;
 
 namespace ObdaRix.Render {
     public class PostEffectPulse : IPostEffect {
@@ -41,7 +39,7 @@ namespace ObdaRix.Render {
             effect.Parameters["xSampleTexture"].SetValue( sampleFromTexture );
             // Time is scaled by speed, so 2.0 makes the pulse cycle twice as fast; at zero xTime
             // stays 0.
-            effect.Parameters["xTime"].SetValue( (float)GameTime.TotalGameTime.TotalSeconds * speed );
+            effect.Parameters["xTime"].SetValue( (float)GameCore.GameTime.TotalGameTime.TotalSeconds * speed );
         }
         #endregion
     }

@@ -1,10 +1,8 @@
-using GameCore;
 using ObdaRix.View;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using Game = GameCore.Game;
 
 namespace ObdaRix.Render {
 	public class ShapeLine : Shape {
@@ -34,12 +32,12 @@ namespace ObdaRix.Render {
 			    vertexElementSize = VertexPositionColor.SizeInBytes;
 
 			    //Create vertex buffer and fill it with the verts
-			    vertexBuffer = new VertexBuffer(Game.GraphicsDevice, vertexElementSize * numVertices, BufferUsage.WriteOnly);
+			    vertexBuffer = new VertexBuffer(GameCore.Game.GraphicsDevice, vertexElementSize * numVertices, BufferUsage.WriteOnly);
 
                 //Create and fill the index buffer
                 indices = new int[2] { 0, 1 };
                 numIndices = indices.Length;
-                indexBuffer = new IndexBuffer(Game.GraphicsDevice, typeof(int), numIndices, BufferUsage.WriteOnly);
+                indexBuffer = new IndexBuffer(GameCore.Game.GraphicsDevice, typeof(int), numIndices, BufferUsage.WriteOnly);
                 indexBuffer.SetData(indices);
             }
 

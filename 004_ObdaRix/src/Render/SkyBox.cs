@@ -1,10 +1,8 @@
-using GameCore;
 using ObdaRix.View;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using Game = GameCore.Game;
 
 namespace ObdaRix.Render {
     /// <summary>
@@ -50,10 +48,10 @@ namespace ObdaRix.Render {
             AlwaysDrawFirst = true;
             // Geometry and effect are created once; later calls only swap the texture.
             if( vertexBuffer == null ) {
-                vertexDeclaration = new VertexDeclaration( Game.GraphicsDevice, VertexPosition.VertexElements );
+                vertexDeclaration = new VertexDeclaration( GameCore.Game.GraphicsDevice, VertexPosition.VertexElements );
 
                 //Load effect
-                effect = Game.Content.Load<Effect>( "effects/skybox" );
+                effect = GameCore.Game.Content.Load<Effect>( "effects/skybox" );
 
                 //Create the vertices
                 VertexPosition[] vertices = new VertexPosition[NUM_VERTICES] {
@@ -68,7 +66,7 @@ namespace ObdaRix.Render {
 		        };
 
                 //Create the vertex buffer, put the vertices in it
-                vertexBuffer = new VertexBuffer( Game.GraphicsDevice, VertexPosition.SizeInBytes * NUM_VERTICES, BufferUsage.WriteOnly );
+                vertexBuffer = new VertexBuffer( GameCore.Game.GraphicsDevice, VertexPosition.SizeInBytes * NUM_VERTICES, BufferUsage.WriteOnly );
                 vertexBuffer.SetData( vertices );
 
                 //Create the indices
@@ -81,13 +79,13 @@ namespace ObdaRix.Render {
 			        0, 5, 4, 0, 1, 5
 		        };
 		        //Create the index buffer, put the indices in it
-                indexBuffer = new IndexBuffer( Game.GraphicsDevice, typeof( short ), NUM_INDICES, BufferUsage.WriteOnly );
+                indexBuffer = new IndexBuffer( GameCore.Game.GraphicsDevice, typeof( short ), NUM_INDICES, BufferUsage.WriteOnly );
 		        indexBuffer.SetData( indices );
             }
 
             //Load texture
             if( textureName != null ) {
-                texture = Game.Content.Load<TextureCube>( textureName );
+                texture = GameCore.Game.Content.Load<TextureCube>( textureName );
             }
         }
 
@@ -96,7 +94,7 @@ namespace ObdaRix.Render {
         /// </summary>
         public override void Draw( Camera camera ) {
             //Cache the graphics device
-            GraphicsDevice device = Game.GraphicsDevice;
+            GraphicsDevice device = GameCore.Game.GraphicsDevice;
 
             //Set render states
             device.RenderState.DepthBufferWriteEnable = false;

@@ -1,4 +1,3 @@
-using GameCore;
 using ObdaRix.Graphics;
 using ObdaRix.World;
 

@@ -2,13 +2,6 @@ using Microsoft.Xna.Framework;
 
 namespace ObdaRix.World
 {
-    public enum ColliderType
-    {
-        None,
-        Sphere,
-        Box
-    }
-
     /// <summary>
     /// Attach a collider to an object to implement basic collision.
     /// 
