@@ -291,10 +291,11 @@ namespace Lamingtons_Zero
         private bool IsLevelEndCondition()
         {
             // Any one of these ends the level. A TakeoverThreshold of zero or less turns off the
-            // threshold check. On takeover levels an empty field also ends it, which can happen
-            // briefly before the respawn that UpdateObjectSpawning forces.
+            // threshold check. On clear-screen levels an empty field ends it. (It read Takeover
+            // here, so clear-screen levels never ended and clearing a takeover level, before the
+            // respawn that UpdateObjectSpawning forces, lost it.)
             return enemiesRemaining == 0 || bossDefeated
-                || (CurrentLevel.CompletionCondition == LevelCompletionCondition.Takeover && aliveEnemies.Count == 0)
+                || (CurrentLevel.CompletionCondition == LevelCompletionCondition.ClearScreen && aliveEnemies.Count == 0)
                 || (CurrentLevel.TakeoverThreshold > 0 && takeoverAmount >= CurrentLevel.TakeoverThreshold);
         }
 

@@ -11,11 +11,6 @@ namespace ObdaRix
         public int screenWidth = DEFAULT_SCREEN_WIDTH;
         public int screenHeight = DEFAULT_SCREEN_HEIGHT;
         public bool fullScreen = true;
-        /// <summary>
-        /// These are the default shader model 2.0 profiles.
-        /// </summary>
-        public ShaderProfile pixelShaderProfile = ShaderProfile.PS_2_0;
-        public ShaderProfile vertexShaderProfile = ShaderProfile.VS_2_0;
 
         public GraphicsInfo()
         {
@@ -30,8 +25,6 @@ namespace ObdaRix
             screenWidth = info.screenWidth;
             screenHeight = info.screenHeight;
             fullScreen = info.fullScreen;
-            pixelShaderProfile = info.pixelShaderProfile;
-            vertexShaderProfile = info.vertexShaderProfile;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace ObdaRix {
         /// <summary>
         /// Sets the effect params
         /// </summary>
-        void SetEffectParams( Effect effect, Texture2D sampleFromTexture, ResolveTexture2D originalImage, string currentTechnique );
+        void SetEffectParams( Effect effect, Texture2D sampleFromTexture, Texture2D originalImage, string currentTechnique );
         #endregion
     }
 }

@@ -104,7 +104,7 @@ namespace ObdaRix.Graphics
 
 		public void Draw(GameTime gameTime)
 		{
-			spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+			spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
 			foreach (var item in prompts)
 			{

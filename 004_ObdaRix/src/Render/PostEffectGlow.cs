@@ -30,7 +30,7 @@ namespace ObdaRix.Render {
         public override string Technique2 {
             get { return "BlurVAndBlend"; }
         }
-        public override void SetEffectParams(Effect effect, Texture2D sampleFromTexture, ResolveTexture2D originalImage, string currentTechnique) {
+        public override void SetEffectParams(Effect effect, Texture2D sampleFromTexture, Texture2D originalImage, string currentTechnique) {
             base.SetEffectParams( effect, sampleFromTexture, originalImage, currentTechnique );
             // Blend parameters are only needed on the second pass, which blurs vertically and
             // mixes the glow into the original image.

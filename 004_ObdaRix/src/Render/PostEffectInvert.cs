@@ -23,7 +23,7 @@ namespace ObdaRix.Render
             get { return null; }
         }
 
-        public void SetEffectParams(Effect effect, Texture2D sampleFromTexture, ResolveTexture2D originalImage, string currentTechnique)
+        public void SetEffectParams(Effect effect, Texture2D sampleFromTexture, Texture2D originalImage, string currentTechnique)
         {
             // just draw the texture directly, so our sampling texture is the sample texture
             effect.Parameters["xSampleTexture"].SetValue(sampleFromTexture);

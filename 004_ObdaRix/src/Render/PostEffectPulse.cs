@@ -35,7 +35,7 @@ namespace ObdaRix.Render {
         public string Technique3 {
             get { return null; }
         }
-        public void SetEffectParams( Effect effect, Texture2D sampleFromTexture, ResolveTexture2D originalImage, string currentTechnique ) {
+        public void SetEffectParams( Effect effect, Texture2D sampleFromTexture, Texture2D originalImage, string currentTechnique ) {
             effect.Parameters["xSampleTexture"].SetValue( sampleFromTexture );
             // Time is scaled by speed, so 2.0 makes the pulse cycle twice as fast; at zero xTime
             // stays 0.

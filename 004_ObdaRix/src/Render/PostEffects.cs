@@ -11,10 +11,12 @@ namespace ObdaRix.Render
     /// </summary>
     public class PostEffects
     {
-        private VertexDeclaration vertexDeclaration;
         private VertexPositionTexture[] vertices;
         private RenderTarget2D renderTarget;
-        private ResolveTexture2D resolveTexture;
+        // Second target for ping-pong: no pass reads the target it writes.
+        private RenderTarget2D renderTarget2;
+        // The scene is drawn into this target while effects are active (see BeginScene).
+        private RenderTarget2D resolveTexture;
         private Effect effect;
 
         // We want to be able to toggle the post effects so we can debug if something is wrong.
@@ -49,11 +51,6 @@ namespace ObdaRix.Render
             GraphicsDevice device = GameCore.Game.GraphicsDevice;
             PresentationParameters pp = device.PresentationParameters;
 
-            vertexDeclaration = new VertexDeclaration(
-                device,
-                VertexPositionTexture.VertexElements
-                );
-
             vertices = new VertexPositionTexture[4];
             // A full-screen quad in clip space, ordered for a two-triangle strip. Texture v is
             // flipped so the top of the screen samples v = 0.
@@ -74,12 +71,22 @@ namespace ObdaRix.Render
             // change, Initialize must run again.
             renderTarget = new RenderTarget2D(device,
                 pp.BackBufferWidth, pp.BackBufferHeight,
-                1, device.DisplayMode.Format,
-                pp.MultiSampleType, pp.MultiSampleQuality);
-
-            resolveTexture = new ResolveTexture2D(device,
+                false, device.DisplayMode.Format, DepthFormat.None);
+            renderTarget2 = new RenderTarget2D(device,
                 pp.BackBufferWidth, pp.BackBufferHeight,
-                1, device.DisplayMode.Format);
+                false, device.DisplayMode.Format, DepthFormat.None);
+
+            resolveTexture = new RenderTarget2D(device,
+                pp.BackBufferWidth, pp.BackBufferHeight,
+                false, device.DisplayMode.Format,
+                DepthFormat.Depth24, pp.MultiSampleCount, RenderTargetUsage.DiscardContents);
+        }
+
+        // Sends the scene into resolveTexture when Draw will post-process it.
+        public void BeginScene()
+        {
+            if (Enabled && postEffects.Count > 0)
+                GameCore.Game.GraphicsDevice.SetRenderTarget(resolveTexture);
         }
         #endregion
 
@@ -109,7 +116,7 @@ namespace ObdaRix.Render
 
                 // The render target is unbound first, so the previous pass's output can be read as
                 // a texture.
-                device.SetRenderTarget(0, (RenderTarget2D)null);
+                device.SetRenderTarget(null);
 
                 #region The sample texture
                 Texture2D sampleTexture;
@@ -117,23 +124,20 @@ namespace ObdaRix.Render
                 // The first post effect always uses the resolveTexture as its sample, which is the framebuffer (aka what was rendered in the draw loop)
                 if (i == 0)
                 {
-                    // Only the first pass reads the scene from the back buffer. resolveTexture
-                    // keeps that original image for every later pass.
-                    device.ResolveBackBuffer(resolveTexture, 0);
+                    // Only the first pass reads the scene. resolveTexture keeps that original
+                    // image for every later pass.
                     sampleTexture = resolveTexture;
                 }
                 else    // all other passes use the render target as the sampling texture
                 {
-                    sampleTexture = renderTarget.GetTexture();
+                    sampleTexture = (i % 2 == 1) ? renderTarget : renderTarget2;
                 }
                 #endregion
 
                 // If we are rendering the last technique pass, output to the backbuffer (null is the backbuffer)
-                device.SetRenderTarget(0, (i == (postEffects.Count - 1) ? null : renderTarget));
+                device.SetRenderTarget(i == (postEffects.Count - 1) ? null : (i % 2 == 0) ? renderTarget : renderTarget2);
 
-                device.VertexDeclaration = vertexDeclaration;
                 effect.CurrentTechnique = effect.Techniques[technique];
-                effect.Begin();
 
                 // Pass the specific post effects' parameters into the effect
                 postEffect.SetEffectParams(effect, sampleTexture, resolveTexture, technique);
@@ -143,7 +147,7 @@ namespace ObdaRix.Render
                 for (int j = 0; j < effect.CurrentTechnique.Passes.Count; ++j)
                 {
                     var pass = effect.CurrentTechnique.Passes[j];
-                    pass.Begin();
+                    pass.Apply();
 
                     device.DrawUserPrimitives(
                         PrimitiveType.TriangleStrip,
@@ -151,11 +155,7 @@ namespace ObdaRix.Render
                         0,
                         2
                         );
-
-                    pass.End();
                 }
-
-                effect.End();
                 #endregion
             }
         }

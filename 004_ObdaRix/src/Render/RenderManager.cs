@@ -115,8 +115,6 @@ namespace ObdaRix.Render
         {
             spriteBatch = new SpriteBatch(GameCore.Game.GraphicsDevice);
             postEffects.Initialize();
-            // Capped at 256 even when the device reports a larger point size.
-            maxPointSize = Math.Min(256.0f, GameCore.Game.GraphicsDevice.GraphicsDeviceCapabilities.MaxPointSize);
         }
 
         public void LoadContent()
@@ -256,6 +254,7 @@ namespace ObdaRix.Render
         public void Draw(GameTime gameTime)
         {
             GraphicsDevice graphDevice = GameCore.Game.GraphicsDevice;
+            postEffects.BeginScene();
             graphDevice.Clear(backgroundColor);
 
             foreach (Camera camera in GameCore.ViewManager.Cameras)
@@ -267,13 +266,13 @@ namespace ObdaRix.Render
             }
             graphDevice.Viewport = defaultViewport;
             DrawPostEffects();
-            GameCore.Game.GraphicsDevice.Vertices[0].SetSource(null, 0, 0);
+            GameCore.Game.GraphicsDevice.SetVertexBuffer(null);
         }
 
         /// <summary>
         /// State changes are cumulative: opaque lists draw with depth writes and no blending, alpha
-        /// adds blending and alpha test, and particles then stop depth writes and turn on point
-        /// sprites.
+        /// adds blending (textured shapes alpha-test themselves), and particles then stop depth
+        /// writes and set their own blending.
         /// </summary>
         private void Draw3D(Camera camera)
         {
@@ -309,7 +308,7 @@ namespace ObdaRix.Render
             {
                 // BackToFront makes the SpriteBatch order 2D nodes by layer depth, overriding the
                 // drawList2D sort order.
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.None);
+                spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
                 foreach (RenderNode node in drawList2D)
                 {
                     node.Draw2D(camera, spriteBatch);
@@ -374,61 +373,33 @@ namespace ObdaRix.Render
         protected void SetRenderState3D()
 		{
 			GraphicsDevice graphDevice = GameCore.Game.GraphicsDevice;
-			graphDevice.RenderState.DepthBufferEnable = true;
-			graphDevice.RenderState.DepthBufferWriteEnable = true;
-			graphDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-			graphDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
-            graphDevice.RenderState.PointSpriteEnable = false;
-            graphDevice.RenderState.AlphaBlendEnable = false;
-            graphDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-            graphDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
-            graphDevice.RenderState.BlendFunction = BlendFunction.Add;
-            graphDevice.RenderState.SeparateAlphaBlendEnabled = true;
-            graphDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
-            graphDevice.RenderState.StencilEnable = false;
-            graphDevice.RenderState.AlphaTestEnable = false;
-            // With reference 0 and Greater, the alpha test used in the alpha pass drops only fully
-            // transparent pixels.
-            graphDevice.RenderState.AlphaFunction = CompareFunction.Greater;
-            graphDevice.RenderState.ReferenceAlpha = 0;
+			graphDevice.DepthStencilState = DepthStencilState.Default;
+			graphDevice.SamplerStates[0] = SamplerState.LinearWrap;
+            graphDevice.BlendState = BlendState.Opaque;
+            graphDevice.RasterizerState = RasterizerState.CullCounterClockwise;
         }
 
         protected void ModifyRenderStateForAlpha3D()
         {
             GraphicsDevice graphDevice = GameCore.Game.GraphicsDevice;
-            graphDevice.RenderState.AlphaTestEnable = true;
-            graphDevice.RenderState.AlphaBlendEnable = true;
+            graphDevice.BlendState = BlendState.NonPremultiplied;
         }
 
         protected void ModifyRenderStateForParticleEffects()
         {
             GraphicsDevice graphDevice = GameCore.Game.GraphicsDevice;
-            graphDevice.RenderState.DepthBufferEnable = true;
             // Particles test against depth but do not write it, so overlapping particles do not
             // hide each other.
-            graphDevice.RenderState.DepthBufferWriteEnable = false;
-            graphDevice.RenderState.PointSpriteEnable = true;
-            graphDevice.RenderState.PointSizeMax = maxPointSize;
+            graphDevice.DepthStencilState = DepthStencilState.DepthRead;
         }
 
         protected void SetRenderStatePostEffects()
         {
             GraphicsDevice graphDevice = GameCore.Game.GraphicsDevice;
-            graphDevice.RenderState.DepthBufferEnable = false;
-            graphDevice.RenderState.DepthBufferWriteEnable = false;
-            graphDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            graphDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
-            graphDevice.RenderState.AlphaBlendEnable = false;
-            graphDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-            graphDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
-            graphDevice.RenderState.BlendFunction = BlendFunction.Add;
-            graphDevice.RenderState.SeparateAlphaBlendEnabled = false;
-            graphDevice.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
-            graphDevice.RenderState.StencilEnable = false;
-            graphDevice.RenderState.AlphaTestEnable = false;
-            graphDevice.RenderState.AlphaFunction = CompareFunction.Greater;
-            graphDevice.RenderState.ReferenceAlpha = 0;
-            graphDevice.RenderState.PointSpriteEnable = false;
+            graphDevice.DepthStencilState = DepthStencilState.None;
+            graphDevice.SamplerStates[0] = SamplerState.LinearWrap;
+            graphDevice.BlendState = BlendState.Opaque;
+            graphDevice.RasterizerState = RasterizerState.CullCounterClockwise;
         }
     }
 }

@@ -6,7 +6,7 @@ using ObdaRix.Graphics;
 namespace ObdaRix.Render
 {
     /// <summary>
-    /// Filled ellipse drawn as a triangle fan: a center vertex, then the rim clockwise from the
+    /// Filled ellipse drawn as a fan of triangles: a center vertex, then the rim clockwise from the
     /// top.
     /// </summary>
     public class ShapeEllipse : Shape
@@ -14,7 +14,7 @@ namespace ObdaRix.Render
         private const int DEFAULT_SEGMENT_NUM = 64;
 
         private VertexPositionColorTexture[] verts;
-        private int[] indices;
+        private short[] indices;
         private int numSegments = DEFAULT_SEGMENT_NUM;
 
         public int NumSegments { get { return numSegments; } }
@@ -36,7 +36,7 @@ namespace ObdaRix.Render
         public void Initialize(string textureName, float halfWidth, float halfHeight, Color inner, Color outer, int _numSegments)
         {
             numSegments = Math.Max(3, _numSegments);
-            primitiveType = PrimitiveType.TriangleFan;
+            primitiveType = PrimitiveType.TriangleList;
 
             float fHalfWidth = Math.Max(0, halfWidth);
             float fHalfHeight = Math.Max(0, halfHeight);
@@ -50,22 +50,21 @@ namespace ObdaRix.Render
             {
                 verts = new VertexPositionColorTexture[numSegments + 1];
                 numVertices = verts.Length;
-                vertexElementSize = VertexPositionColorTexture.SizeInBytes;
+                vertexElementSize = VertexPositionColorTexture.VertexDeclaration.VertexStride;
 
-                vertexBuffer = new VertexBuffer(GameCore.Game.GraphicsDevice, vertexElementSize * numVertices, BufferUsage.WriteOnly);
+                vertexBuffer = new VertexBuffer(GameCore.Game.GraphicsDevice, typeof(VertexPositionColorTexture), numVertices, BufferUsage.WriteOnly);
 
-                // The one extra index repeats the first rim vertex, closing the fan.
-                indices = new int[numSegments + 2];
+                // One triangle per segment: the center and two neighbouring rim vertices.
+                indices = new short[numSegments * 3];
                 numIndices = indices.Length;
 
-                indexBuffer = new IndexBuffer(GameCore.Game.GraphicsDevice, typeof(int), numIndices, BufferUsage.WriteOnly);
+                indexBuffer = new IndexBuffer(GameCore.Game.GraphicsDevice, IndexElementSize.SixteenBits, numIndices, BufferUsage.WriteOnly);
             }
 
             
             // The center vertex takes the inner color and the texture's midpoint, so colors blend
             // from center to rim.
             verts[0] = new VertexPositionColorTexture(new Vector3(0, 0, 0), inner, new Vector2(0.5f, 0.5f));
-            indices[0] = 0;
 
 
             for (int i = 1; i < verts.Length; i++)
@@ -76,16 +75,17 @@ namespace ObdaRix.Render
                 // The unit circle is mapped to UV with V flipped, so the top of the rim samples V
                 // = 0.
                 verts[i] = new VertexPositionColorTexture(new Vector3(x,y,0), outer, new Vector2((((float)Math.Cos(angle)+1) * 0.5f), (((float)Math.Sin(angle)-1) * -0.5f)));
-                indices[i] = i;
+                indices[(i - 1) * 3] = 0;
+                indices[(i - 1) * 3 + 1] = (short)i;
+                // The last triangle closes the fan on the first rim vertex.
+                indices[(i - 1) * 3 + 2] = (short)(i % numSegments + 1);
 
                 // we clockwise
                 angle -= segmentAngle;
             }
 
-            indices[numSegments + 1] = 1;
-
             vertexBuffer.SetData<VertexPositionColorTexture>(verts);
-            indexBuffer.SetData<int>(indices);
+            indexBuffer.SetData<short>(indices);
 
             FinishInitialize(textureName);
         }

@@ -14,7 +14,7 @@ namespace ObdaRix.Render
         private const int DEFAULT_SEGMENT_NUM = 64;
 
         private VertexPositionColorTexture[] verts;
-        private int[] indices;
+        private short[] indices;
         private int numSegments = DEFAULT_SEGMENT_NUM;
 
         public int NumSegments { get { return numSegments; } }
@@ -58,16 +58,16 @@ namespace ObdaRix.Render
             {
                 verts = new VertexPositionColorTexture[numSegments * 2];
                 numVertices = verts.Length;
-                vertexElementSize = VertexPositionColorTexture.SizeInBytes;
+                vertexElementSize = VertexPositionColorTexture.VertexDeclaration.VertexStride;
 
-                vertexBuffer = new VertexBuffer(GameCore.Game.GraphicsDevice, vertexElementSize * numVertices, BufferUsage.WriteOnly);
+                vertexBuffer = new VertexBuffer(GameCore.Game.GraphicsDevice, typeof(VertexPositionColorTexture), numVertices, BufferUsage.WriteOnly);
 
 
                 // degenerate extra two indices
-                indices = new int[(numSegments * 2) + 2];
+                indices = new short[(numSegments * 2) + 2];
                 numIndices = indices.Length;
 
-                indexBuffer = new IndexBuffer(GameCore.Game.GraphicsDevice, typeof(int), numIndices, BufferUsage.WriteOnly);
+                indexBuffer = new IndexBuffer(GameCore.Game.GraphicsDevice, IndexElementSize.SixteenBits, numIndices, BufferUsage.WriteOnly);
             }
 
             for (int i = 0; i < (numSegments * 2); i += 2)
@@ -81,8 +81,8 @@ namespace ObdaRix.Render
                 verts[i] = new VertexPositionColorTexture(new Vector3(outX, outY, 0), outer, new Vector2((((float)Math.Cos(angle) + 1) * 0.5f), (((float)Math.Sin(angle) - 1) * -0.5f)));
                 verts[i + 1] = new VertexPositionColorTexture(new Vector3(inX, inY, 0), inner, new Vector2((((float)Math.Cos(angle) * (1 - thicknessPercentWidth) + 1) * 0.5f), (((float)Math.Sin(angle) * (1 - thicknessPercentHeight) - 1) * -0.5f)));
 
-                indices[i] = i;
-                indices[i + 1] = i + 1;
+                indices[i] = (short)i;
+                indices[i + 1] = (short)(i + 1);
 
                 // we clockwise
                 angle -= segmentAngle;
@@ -93,7 +93,7 @@ namespace ObdaRix.Render
             indices[(numSegments * 2) + 1] = 1;
 
             vertexBuffer.SetData<VertexPositionColorTexture>(verts);
-            indexBuffer.SetData<int>(indices);
+            indexBuffer.SetData<short>(indices);
 
             FinishInitialize(textureName);
         }

@@ -8,7 +8,7 @@ namespace ObdaRix.Render {
 	public class ShapeLine : Shape {
 		#region Fields
 		VertexPositionColor[] verts;
-        int[] indices;
+        short[] indices;
 		#endregion
 		#region Methods
 		public ShapeLine() { }
@@ -29,15 +29,15 @@ namespace ObdaRix.Render {
 				    new VertexPositionColor( endPoint, end ),
 			    };
 			    numVertices = verts.Length;
-			    vertexElementSize = VertexPositionColor.SizeInBytes;
+			    vertexElementSize = VertexPositionColor.VertexDeclaration.VertexStride;
 
 			    //Create vertex buffer and fill it with the verts
-			    vertexBuffer = new VertexBuffer(GameCore.Game.GraphicsDevice, vertexElementSize * numVertices, BufferUsage.WriteOnly);
+			    vertexBuffer = new VertexBuffer(GameCore.Game.GraphicsDevice, typeof(VertexPositionColor), numVertices, BufferUsage.WriteOnly);
 
                 //Create and fill the index buffer
-                indices = new int[2] { 0, 1 };
+                indices = new short[2] { 0, 1 };
                 numIndices = indices.Length;
-                indexBuffer = new IndexBuffer(GameCore.Game.GraphicsDevice, typeof(int), numIndices, BufferUsage.WriteOnly);
+                indexBuffer = new IndexBuffer(GameCore.Game.GraphicsDevice, IndexElementSize.SixteenBits, numIndices, BufferUsage.WriteOnly);
                 indexBuffer.SetData(indices);
             }
 

@@ -11,7 +11,7 @@ namespace ObdaRix.Render
     public class ShapeRectangle : Shape
     {
         private VertexPositionColorTexture[] verts;
-        private int[] indices;
+        private short[] indices;
 
         public ShapeRectangle()
         {
@@ -44,16 +44,16 @@ namespace ObdaRix.Render
             {
                 verts = new VertexPositionColorTexture[4];
                 numVertices = verts.Length;
-                vertexElementSize = VertexPositionColorTexture.SizeInBytes;
+                vertexElementSize = VertexPositionColorTexture.VertexDeclaration.VertexStride;
 
-                vertexBuffer = new VertexBuffer(GameCore.Game.GraphicsDevice, vertexElementSize * numVertices, BufferUsage.WriteOnly);
+                vertexBuffer = new VertexBuffer(GameCore.Game.GraphicsDevice, typeof(VertexPositionColorTexture), numVertices, BufferUsage.WriteOnly);
 
 
-                indices = new int[] { 0, 1, 2, 3 };
+                indices = new short[] { 0, 1, 2, 3 };
                 numIndices = indices.Length;
 
-                indexBuffer = new IndexBuffer(GameCore.Game.GraphicsDevice, typeof(int), numIndices, BufferUsage.WriteOnly);
-                indexBuffer.SetData<int>(indices);
+                indexBuffer = new IndexBuffer(GameCore.Game.GraphicsDevice, IndexElementSize.SixteenBits, numIndices, BufferUsage.WriteOnly);
+                indexBuffer.SetData<short>(indices);
             }
 
             // Set the verts

@@ -48,7 +48,7 @@ namespace ObdaRix.Render {
             AlwaysDrawFirst = true;
             // Geometry and effect are created once; later calls only swap the texture.
             if( vertexBuffer == null ) {
-                vertexDeclaration = new VertexDeclaration( GameCore.Game.GraphicsDevice, VertexPosition.VertexElements );
+                vertexDeclaration = new VertexDeclaration( VertexPosition.VertexElements );
 
                 //Load effect
                 effect = GameCore.Game.Content.Load<Effect>( "effects/skybox" );
@@ -66,7 +66,7 @@ namespace ObdaRix.Render {
 		        };
 
                 //Create the vertex buffer, put the vertices in it
-                vertexBuffer = new VertexBuffer( GameCore.Game.GraphicsDevice, VertexPosition.SizeInBytes * NUM_VERTICES, BufferUsage.WriteOnly );
+                vertexBuffer = new VertexBuffer( GameCore.Game.GraphicsDevice, vertexDeclaration, NUM_VERTICES, BufferUsage.WriteOnly );
                 vertexBuffer.SetData( vertices );
 
                 //Create the indices
@@ -79,7 +79,7 @@ namespace ObdaRix.Render {
 			        0, 5, 4, 0, 1, 5
 		        };
 		        //Create the index buffer, put the indices in it
-                indexBuffer = new IndexBuffer( GameCore.Game.GraphicsDevice, typeof( short ), NUM_INDICES, BufferUsage.WriteOnly );
+                indexBuffer = new IndexBuffer( GameCore.Game.GraphicsDevice, IndexElementSize.SixteenBits, NUM_INDICES, BufferUsage.WriteOnly );
 		        indexBuffer.SetData( indices );
             }
 
@@ -97,11 +97,10 @@ namespace ObdaRix.Render {
             GraphicsDevice device = GameCore.Game.GraphicsDevice;
 
             //Set render states
-            device.RenderState.DepthBufferWriteEnable = false;
+            device.DepthStencilState = DepthStencilState.DepthRead;
 		    
             //Setup buffers
-            device.VertexDeclaration = vertexDeclaration;
-            device.Vertices[0].SetSource(vertexBuffer, 0, VertexPosition.SizeInBytes);
+            device.SetVertexBuffer(vertexBuffer);
             device.Indices = indexBuffer;
 
             //Set parameters and textures as relevant
@@ -112,20 +111,16 @@ namespace ObdaRix.Render {
             effect.Parameters["xCubeTexture"].SetValue( texture );
 
             //Begin drawing
-            effect.Begin();
                 //Loop through passes
                 foreach(EffectPass pass in effect.CurrentTechnique.Passes) {
-                    pass.Begin();
+                    pass.Apply();
 
                         //Shape-specific drawing
                         device.DrawIndexedPrimitives( PrimitiveType.TriangleList, 0, 0, NUM_VERTICES, 0, 12 );
-
-                    pass.End();
                 }
-            effect.End();
 
             //Restore render states
-            device.RenderState.DepthBufferWriteEnable = true;
+            device.DepthStencilState = DepthStencilState.Default;
         }
         #endregion
 

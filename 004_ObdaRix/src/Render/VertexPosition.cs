@@ -21,7 +21,7 @@ namespace ObdaRix.Render
         public static readonly VertexElement[] VertexElements = new VertexElement[]
         {
             // Pos(Vector3): 12
-            new VertexElement( 0,  0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0)
+            new VertexElement( 0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0)
         };
 
         /// <summary>
