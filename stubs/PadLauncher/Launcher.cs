@@ -6,6 +6,7 @@
 // Run:  PadLauncher <script file | inline script> [game args...]
 // Script: one step a line (';' also ends a step, '#' starts a comment):   <seconds> <pad> <action> [args]
 //   seconds  time since launch; steps at 0 happen before the game starts     pad  1..8, the launcher's own pad number
+//            (a step waits until the game has had a frame with the step before, so late frames delay, never drop)
 //   plug | unplug                 attach / detach the pad; MonoGame gives a plugged pad the lowest free PlayerIndex
 //   press B | release B | tap B   B is an XNA Buttons name: A B X Y Back BigButton Start LeftStick RightStick
 //                                 LeftShoulder RightShoulder DPadUp DPadDown DPadLeft DPadRight; tap releases 0.1 s later

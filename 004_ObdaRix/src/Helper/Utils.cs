@@ -16,8 +16,8 @@ namespace ObdaRix.Helper
         /// </value>
         public static bool IsXBox360()
         {
-            // This always returns true, whatever platform the game runs on.
-            return true;
+            // This build runs on the desktop, never on an Xbox 360.
+            return false;
         }
 
         #region Trial Mode Test
