@@ -291,9 +291,7 @@ namespace Lamingtons_Zero
         private bool IsLevelEndCondition()
         {
             // Any one of these ends the level. A TakeoverThreshold of zero or less turns off the
-            // threshold check. On clear-screen levels an empty field ends it. (It read Takeover
-            // here, so clear-screen levels never ended and clearing a takeover level, before the
-            // respawn that UpdateObjectSpawning forces, lost it.)
+            // threshold check. On clear-screen levels an empty field also ends it.
             return enemiesRemaining == 0 || bossDefeated
                 || (CurrentLevel.CompletionCondition == LevelCompletionCondition.ClearScreen && aliveEnemies.Count == 0)
                 || (CurrentLevel.TakeoverThreshold > 0 && takeoverAmount >= CurrentLevel.TakeoverThreshold);
@@ -711,7 +709,7 @@ namespace Lamingtons_Zero
             // Damage type
             DamageType damageType = DamageType.Both;
             // colored is compared against a value in [0,1), so it acts as a probability. Colored
-            // enemies are weak to Paw or Snout only, chosen with equal odds.
+            // enemies are weak to Blue or Red only, chosen with equal odds.
             if (GameCore.Random.NextDouble() < CurrentLevel.EnemyChance.colored)
             {
                 var options = new[] { DamageType.Blue, DamageType.Red };

@@ -106,7 +106,7 @@ namespace Lamingtons_Zero
             texAreas[1, 1] = content.Load<Texture2D>("images/menus/areathumbnails/thumbnailCountryside");
             texAreas[1, 2] = content.Load<Texture2D>("images/menus/areathumbnails/thumbnailFactory");
 
-            GameCore.ActionPromptManager.AddPrompt(PromptPosition.Upper, new ActionPrompt(this, "", Buttons.LeftStick, "Select Area     ", Buttons.A, "Play"));
+            GameCore.ActionPromptManager.AddPrompt(PromptPosition.Lower, new ActionPrompt(this, "", Buttons.LeftStick, "Select Area     ", Buttons.A, "Play"));
 
             GameCore.SoundManager.PlayMusic("Music_Menu", false);
             

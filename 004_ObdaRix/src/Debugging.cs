@@ -35,7 +35,7 @@ namespace ObdaRix
             SpriteFont font = GameCore.FontManager.GetSpriteFont(FONT_NAME);
             SpriteBatch spriteBatch = GameCore.ScreenManager.SpriteBatch;
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             foreach (KeyValuePair<string, Vector2> text in texts)
             {
                 spriteBatch.DrawString(font, text.Key, text.Value, Color.White);
