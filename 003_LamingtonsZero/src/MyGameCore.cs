@@ -30,7 +30,10 @@ namespace Lamingtons_Zero
 
         protected override void Initialize()
         {
-            GameCore.Initialize(this, graphics, new GameCoreParams());
+            // The crosshair follows the hidden cursor, so the cursor is kept inside the window.
+            GameCoreParams coreParams = new GameCoreParams();
+            coreParams.containMouse = true;
+            GameCore.Initialize(this, graphics, coreParams);
 
             // Both need GameCore.Game, which GameCore.Initialize has just set.
             LevelManager = new LevelManager();
