@@ -261,7 +261,7 @@ namespace Lamingtons_Zero
                     {
                         try
                         {
-                            FileStream stream = File.Open(pathname, FileMode.Open);
+                            using FileStream stream = File.Open(pathname, FileMode.Open);
 
                             XmlSerializer serializer = new XmlSerializer(typeof(GameStatsData));
                             data = (GameStatsData)serializer.Deserialize(stream);
