@@ -39,6 +39,7 @@ namespace Lamingtons_Zero
 
         public override void Reset()
         {
+            base.Reset();
             textureIdleHappy = null;
             textureIdleAngry = null;
             textureGlowHappy = null;
@@ -60,10 +61,10 @@ namespace Lamingtons_Zero
         public void Initialize(Enemy _owner, DamageType weakness)
         {
             base.Initialize(_owner);
-            // A weakness of Red makes only the left side happy and Blue only the right; this
-            // initial mapping differs from the one in UpdateWeakness.
-            leftSideHappy = (weakness == DamageType.Red);
-            rightSideHappy = (weakness == DamageType.Blue);
+            // The same mapping as UpdateWeakness: Blue makes both sides happy, Red neither, and
+            // Both one side at random.
+            leftSideHappy = (weakness == DamageType.Blue) || (weakness == DamageType.Both && GameCore.Random.NextDouble() < 0.5);
+            rightSideHappy = (weakness == DamageType.Blue) || (weakness == DamageType.Both && !leftSideHappy);
         }
 
         public void InitializeRenderNodes()

@@ -107,16 +107,15 @@ namespace Lamingtons_Zero
         {
             float alpha = 1.0f;
 
-            // Alpha goes from 1 to 0 over the 0.5 s delay before the jump. It then rises during
-            // the fade-in, which divides by TELEPORT_DELAY. With a 0.25 s fade that starts alpha
-            // at 0.5.
+            // Alpha goes from 1 to 0 over the 0.5 s delay before the jump. It then rises from 0
+            // to 1 over the 0.25 s fade-in.
             if (nextTeleportTime > 0.0f)
             {
                 alpha = MathHelper.Lerp(0.0f, 1.0f, nextTeleportTime / TELEPORT_DELAY);
             }
             else if (fadeInRemaining > 0.0f)
             {
-                alpha = MathHelper.Lerp(1.0f, 0.0f, fadeInRemaining / TELEPORT_DELAY);
+                alpha = MathHelper.Lerp(1.0f, 0.0f, fadeInRemaining / TELEPORT_FADE_IN_DELAY);
             }
 
             // Squaring makes the back colour fade faster. For example, alpha 0.5 gives 25%

@@ -22,9 +22,13 @@ namespace Lamingtons_Zero
         public DisconnectScreen()
             : base(ScreenType.Disconnect, ScreenAlphaType.Transparent)
         {
-            // This subscription is never removed here, so the screen stays referenced by the input
-            // manager.
+            // OnDestroy removes this subscription again.
             GameCore.InputManager.AllControllersReconnected += OnAllControllersReconnected;
+        }
+
+        public override void OnDestroy()
+        {
+            GameCore.InputManager.AllControllersReconnected -= OnAllControllersReconnected;
         }
 
         public override void LoadContent()

@@ -634,9 +634,13 @@ namespace Lamingtons_Zero
                 !MyGameCore.GameManager.GameplayScreen.LevelEnding && GameCore.PauseState == PauseState.InGame)
             {
                 // This is a random shake of up to one unit on X and Y, shown while the enemy is
-                // charging a shot.
-                Vector3 randomOffset = new Vector3((float)GameCore.Random.NextDouble(), (float)GameCore.Random.NextDouble(), 0);
+                // charging a shot. The shapes keep their forward depth.
+                Vector3 randomOffset = new Vector3((float)GameCore.Random.NextDouble(), (float)GameCore.Random.NextDouble(), 0.1f);
                 RenderNode.LocalTransform = Matrix.CreateTranslation(randomOffset);
+            }
+            else if (behaviorShoot != null)
+            {
+                RenderNode.LocalTransform = Matrix.CreateTranslation(0, 0, 0.1f);
             }
             if (behaviorRegenerate != null)
             {

@@ -222,9 +222,8 @@ namespace Lamingtons_Zero
 
                     try
                     {
-                        // Any failure while writing is ignored. The stream is not closed if
-                        // Serialize throws.
-                        FileStream stream = File.Open(pathname, FileMode.Create);
+                        // Any failure while writing is ignored; the stream is closed either way.
+                        using FileStream stream = File.Open(pathname, FileMode.Create);
 
                         XmlSerializer serializer = new XmlSerializer(typeof(GameStatsData));
                         serializer.Serialize(stream, data);

@@ -15,8 +15,8 @@ namespace Lamingtons_Zero
     class GetStorageDeviceScreen : GameScreen
     {
         /// <summary>
-        /// Stays null when the guide was already showing. Update then keeps waiting, because it
-        /// needs either a completed result or the abort flag.
+        /// Stays null while the guide is showing; Update then starts the selector again through
+        /// Initialize.
         /// </summary>
         private IAsyncResult storageDeviceResult;
         private Texture2D texBackground;
@@ -60,6 +60,8 @@ namespace Lamingtons_Zero
             // While the yes/no prompt is open, Update must not act again, or it would open more
             // prompts and end the selector a second time.
             if (waitingForContinueResult) return;
+
+            if (storageDeviceResult == null && !abortDeviceSelect) Initialize();
 
             // The && binds tighter than ||, so this runs on abort, or once a started selector has
             // completed.

@@ -221,8 +221,9 @@ namespace Lamingtons_Zero
 
 			if (backgroundWidth > 0)
 			{
+				// The box starts 20 pixels left of the text, which ends at the given point.
 				Rectangle bgOutline = new Rectangle(
-					(int) (position.X - 20),
+					(int) (position.X - textSize.X - 20),
 					(int) (position.Y - 5),
 					backgroundWidth,
 					(int) (textSize.Y*0.9f + 10));
@@ -230,9 +231,6 @@ namespace Lamingtons_Zero
 				GameCore.ScreenManager.SpriteBatch.Draw(textBackground, bgOutline, Color.DarkSlateGray);
 			}
 
-			// The box stays anchored at the given point, which is where the text ends, while the
-			// text moves left by its measured width. The box's left edge is therefore 20 left of
-			// the text's end, not its start.
 			position.X = position.X - textSize.X;
 
 			GameCore.ScreenManager.SpriteBatch.DrawString(font, text, position.ToIntVector(), color);

@@ -559,8 +559,7 @@ namespace Lamingtons_Zero
             l.TotalEnemies = 30;
             l.EnemySpawnTime = new PositiveRange(3, 6);
             l.EnemySpeed = new PositiveRange(30, 50);
-            // The third weight is 0 here, although it is 5 on the Desert levels on either side.
-            l.EnemyChance = new Level.EnemyTypeChance(10, 5, 0, 0, 0, 0, 0.5f);
+            l.EnemyChance = new Level.EnemyTypeChance(10, 5, 5, 5, 0, 0, 0.5f);
             l.Boss = EnemyBossType.None;
             l.StartingPowerups = 1;
             l.PowerupSpawnTime = new PositiveRange(5, 10);

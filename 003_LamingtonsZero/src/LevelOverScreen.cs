@@ -252,6 +252,8 @@ namespace Lamingtons_Zero
 
         void ShowAction()
         {
+            actionPromptShown = true;
+
             switch (gameResult)
             {
                 case GameResult.LevelWon:

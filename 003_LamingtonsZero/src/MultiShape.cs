@@ -50,9 +50,8 @@ namespace Lamingtons_Zero
 
         public void AddShape(Shape shape, int index)
         {
-            // An index equal to Count is rejected, so this overload cannot append; it silently
-            // skips instead.
-            if (!shapes.Contains(shape) && index < shapes.Count)
+            // An index equal to Count appends.
+            if (!shapes.Contains(shape) && index <= shapes.Count)
             {
                 shapes.Insert(index, shape);
                 shape.Parent = this;

@@ -146,24 +146,20 @@ namespace Lamingtons_Zero
             ExitScreen();
         }
 
-        /// <summary>
-        /// Only the volumes are rolled back because the toggles take effect only in
-        /// ApplyEntrySelected.
-        /// </summary>
         private void CancelEntrySelected( object sender, EventArgs e )
         {
-            GameCore.SoundManager.SoundVolume = initialSoundSetting;
-            GameCore.SoundManager.MusicVolume = initialMusicSetting;
-
             OnCancel();
         }
 
         /// <summary>
-        /// Backing out with the cancel button exits without restoring the volumes that
-        /// CancelEntrySelected restores.
+        /// The Cancel entry and the cancel button both come here. Only the volumes are rolled
+        /// back because the toggles take effect only in ApplyEntrySelected.
         /// </summary>
         protected override void OnCancel()
         {
+            GameCore.SoundManager.SoundVolume = initialSoundSetting;
+            GameCore.SoundManager.MusicVolume = initialMusicSetting;
+
             ExitScreen();
         }
         #endregion

@@ -8,6 +8,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using ObdaRix;
+using ObdaRix.Graphics;
 using ObdaRix.Render;
 using ObdaRix.Screen;
 using ObdaRix.View;
@@ -122,6 +123,8 @@ public class JobTests
 
 		g.Press(1, "A"); // options again: sound up, then Cancel
 		g.Until(() => g.Top() is OptionsScreen, "options");
+		SliderMenuEntry slider = g.Entries().OfType<SliderMenuEntry>().First();
+		Assert.Equal(slider.Texture.Width * 1.05f + 10 * slider.Texture.Height, g.Run(() => slider.Width), 3); // the label and its ten dots
 		g.Press(1, "DPadDown");
 		g.Press(1, "A"); // voice prompts back on, not applied
 		g.Press(1, "DPadDown");
@@ -327,6 +330,10 @@ public class JobTests
 		Assert.Equal((5, 5), (saved.CompletedLevelNumber, saved.CurrentLevelNumber));
 		Assert.Equal(score, g.Run(() => { int s = 0; float t = 0; KillStats k = null; string n = null; saved.GetBestLevelStats(5, ref s, ref t, ref k, ref n); return s; }));
 		g.Wait(0.8);
+		ActionPrompt Continue() => g.Run(() => ((Dictionary<int, List<ActionPrompt>>)Field(GameCore.ActionPromptManager, "prompts"))[(int)PromptPosition.Lower].Single(p => p.owner == g.Top()));
+		ActionPrompt shown = Continue();
+		g.Frames(3);
+		Assert.Same(shown, Continue()); // added once, not again each frame
 		g.Press(1, "A"); // stats, then the level's message
 		g.Wait(0.55);
 		g.Press(1, "A");

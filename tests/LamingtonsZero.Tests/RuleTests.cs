@@ -11,6 +11,7 @@ using Microsoft.Xna.Framework.Graphics;
 using ObdaRix;
 using ObdaRix.Helper;
 using ObdaRix.Render;
+using ObdaRix.Resource;
 using ObdaRix.View;
 using ObdaRix.World;
 using PellaRen;
@@ -487,7 +488,7 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void The_orthographic_camera_maps_window_pixels_onto_the_play_plane()
+	public void The_cameras_map_window_pixels_onto_the_play_plane_and_pitch_by_the_angle_asked()
 	{
 		g.Run(() =>
 		{
@@ -498,6 +499,46 @@ public class RuleTests
 			camera.Center = new Vector2(10, -5);
 			Near(new Vector3(10, -5, 0), camera.GetWorldPos(new Vector2(640, 360), 1));
 			Near(new Vector3(-105, -69.6875f, 0), camera.GetWorldPos(new Vector2(0, 720), 1));
+			var moved = new OrthographicCamera(Camera.ViewportLocation.UpperLeft, 230, 129.375f, new Vector3(10, -5, 1));
+			Vector3 middle = moved.GetWorldPos(new Vector2(640, 360), 1);
+			Near(new Vector3(10, -5, 0), middle);
+			Near(Vector3.Zero, Vector3.Transform(middle, moved.View * moved.Projection) * new Vector3(1, 1, 0)); // drawn mid-window
+			var eye = new FPCamera(Camera.ViewportLocation.UpperLeft, Vector3.Zero, Vector3.Up, Vector3.Forward);
+			eye.Rotate(0, MathHelper.ToRadians(30), 0);
+			eye.Rotate(0, MathHelper.ToRadians(30), 0);
+			Near(new Vector3(0, MathF.Sqrt(3) / 2, -0.5f), eye.Forward); // 60 degrees up
+		});
+	}
+
+	[Fact]
+	public void Draw_lists_sort_by_depth_with_equal_depths_equal_and_a_reset_skybox_draws_again()
+	{
+		g.Run(() =>
+		{
+			var alpha = (IComparer<RenderNode>)Field(GameCore.RenderManager, "alphaSort");
+			var opaque = (IComparer<RenderNode>)Field(GameCore.RenderManager, "opaqueSort");
+			RenderNode At(float z) => new CustomRectangle { WorldTransform = Matrix.CreateTranslation(0, 0, z) };
+			RenderNode near = At(1), far = At(-1), level = At(1);
+			Assert.Equal((1, -1), (alpha.Compare(near, far), opaque.Compare(near, far)));
+			Assert.Equal((0, 0, 0, 0), (alpha.Compare(near, level), opaque.Compare(level, near), alpha.Compare(far, far), opaque.Compare(far, far)));
+			var sky = new SkyBox();
+			sky.Initialize(null);
+			sky.Reset();
+			sky.Initialize(null);
+			sky.Draw(new OrthographicCamera(Camera.ViewportLocation.UpperLeft, 230, 129.375f));
+		});
+	}
+
+	[Fact]
+	public void The_preloader_loads_what_is_appended_after_a_clear()
+	{
+		g.Run(() =>
+		{
+			var preloader = new ResourcePreloader(GameCore.Game.Content);
+			preloader.ClearDefinitions();
+			preloader.Append(new List<string> { "images/black" });
+			Assert.True(preloader.LoadNext());
+			Assert.Equal(1, preloader.Completion);
 		});
 	}
 

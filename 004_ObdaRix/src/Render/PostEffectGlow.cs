@@ -21,8 +21,7 @@ namespace ObdaRix.Render {
         public PostEffectGlow() { }
         public PostEffectGlow(float _hBlur, float _vBlur, float _glowStrength)
             : base( _hBlur, _vBlur ) {
-            // Assigned to the field directly, so this constructor skips the 0..1 clamp.
-            glowStrength = _glowStrength;
+            GlowStrength = _glowStrength;
         }
         public override string Technique {
             get { return "BlurH"; }

@@ -68,7 +68,10 @@ namespace ObdaRix.Render
                 new Vector2(1, 1));
 
             // The render target matches the back buffer size and multisampling; after a resolution
-            // change, Initialize must run again.
+            // change, Initialize must run again, and the targets it made before are released.
+            renderTarget?.Dispose();
+            renderTarget2?.Dispose();
+            resolveTexture?.Dispose();
             renderTarget = new RenderTarget2D(device,
                 pp.BackBufferWidth, pp.BackBufferHeight,
                 false, device.DisplayMode.Format, DepthFormat.None);

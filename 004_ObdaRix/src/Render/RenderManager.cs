@@ -19,13 +19,8 @@ namespace ObdaRix.Render
         {
             public int Compare(RenderNode x, RenderNode y)
             {
-                // Never returns 0, even when a node is compared with itself; equal Z values count
-                // as greater.
-                if (x.FullTransform.Translation.Z >= y.FullTransform.Translation.Z)
-                {
-                    return 1;
-                }
-                return -1;
+                // Equal Z values, and a node compared with itself, compare as equal.
+                return x.FullTransform.Translation.Z.CompareTo(y.FullTransform.Translation.Z);
             }
         }
 
@@ -36,11 +31,7 @@ namespace ObdaRix.Render
         {
             public int Compare(RenderNode x, RenderNode y)
             {
-                if (x.FullTransform.Translation.Z <= y.FullTransform.Translation.Z)
-                {
-                    return 1;
-                }
-                return -1;
+                return y.FullTransform.Translation.Z.CompareTo(x.FullTransform.Translation.Z);
             }
         }
 

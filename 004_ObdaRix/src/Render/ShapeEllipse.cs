@@ -52,12 +52,14 @@ namespace ObdaRix.Render
                 numVertices = verts.Length;
                 vertexElementSize = VertexPositionColorTexture.VertexDeclaration.VertexStride;
 
+                vertexBuffer?.Dispose();
                 vertexBuffer = new VertexBuffer(GameCore.Game.GraphicsDevice, typeof(VertexPositionColorTexture), numVertices, BufferUsage.WriteOnly);
 
                 // One triangle per segment: the center and two neighbouring rim vertices.
                 indices = new short[numSegments * 3];
                 numIndices = indices.Length;
 
+                indexBuffer?.Dispose();
                 indexBuffer = new IndexBuffer(GameCore.Game.GraphicsDevice, IndexElementSize.SixteenBits, numIndices, BufferUsage.WriteOnly);
             }
 

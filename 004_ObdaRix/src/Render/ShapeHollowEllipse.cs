@@ -44,10 +44,9 @@ namespace ObdaRix.Render
             // keep the thickness from going outside the shape
             float fThickness = Math.Min(thickness, Math.Min(halfHeight, halfWidth));
             // The ratio of thickness to each half-axis draws the inner vertices' texture
-            // coordinates in, to match their positions. A half-axis of 0 makes this divide by
-            // zero.
-            float thicknessPercentWidth = fThickness / fHalfWidth;
-            float thicknessPercentHeight = fThickness / fHalfHeight;
+            // coordinates in, to match their positions. A half-axis of 0 puts them at the centre.
+            float thicknessPercentWidth = fHalfWidth > 0 ? fThickness / fHalfWidth : 1;
+            float thicknessPercentHeight = fHalfHeight > 0 ? fThickness / fHalfHeight : 1;
 
             float angle = MathHelper.PiOver2;
             float segmentAngle = MathHelper.TwoPi / numSegments;
@@ -60,6 +59,7 @@ namespace ObdaRix.Render
                 numVertices = verts.Length;
                 vertexElementSize = VertexPositionColorTexture.VertexDeclaration.VertexStride;
 
+                vertexBuffer?.Dispose();
                 vertexBuffer = new VertexBuffer(GameCore.Game.GraphicsDevice, typeof(VertexPositionColorTexture), numVertices, BufferUsage.WriteOnly);
 
 
@@ -67,6 +67,7 @@ namespace ObdaRix.Render
                 indices = new short[(numSegments * 2) + 2];
                 numIndices = indices.Length;
 
+                indexBuffer?.Dispose();
                 indexBuffer = new IndexBuffer(GameCore.Game.GraphicsDevice, IndexElementSize.SixteenBits, numIndices, BufferUsage.WriteOnly);
             }
 

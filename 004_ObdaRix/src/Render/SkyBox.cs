@@ -35,8 +35,8 @@ namespace ObdaRix.Render {
             Reset();
         }
 		/// <summary>
-		/// Clears the effect and texture but keeps the buffers, so Initialize will not rebuild them
-		/// yet draws fail until it loads the effect again.
+		/// Clears the effect and texture but keeps the buffers; Initialize loads the effect again
+		/// without rebuilding them.
 		/// </summary>
 		public override void OnReset() {
 			effect = null;
@@ -46,12 +46,12 @@ namespace ObdaRix.Render {
         public void Initialize(string textureName) {
             // Set again here because OnReset is not the only path into Initialize.
             AlwaysDrawFirst = true;
-            // Geometry and effect are created once; later calls only swap the texture.
+            //Load effect
+            effect = GameCore.Game.Content.Load<Effect>( "effects/skybox" );
+
+            // Geometry is created once; later calls only swap the texture.
             if( vertexBuffer == null ) {
                 vertexDeclaration = new VertexDeclaration( VertexPosition.VertexElements );
-
-                //Load effect
-                effect = GameCore.Game.Content.Load<Effect>( "effects/skybox" );
 
                 //Create the vertices
                 VertexPosition[] vertices = new VertexPosition[NUM_VERTICES] {

@@ -99,9 +99,7 @@ namespace ObdaRix.Resource
 
         public void ClearDefinitions()
         {
-            // After this call, Append, LoadNext and Completion will all throw until the list is
-            // replaced.
-            definitions = null;
+            definitions.Clear();
             currentPosition = 0;
         }
 

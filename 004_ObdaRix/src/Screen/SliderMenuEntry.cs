@@ -73,6 +73,10 @@ namespace ObdaRix.Screen
             {
                 dotTexture = GameCore.Game.Content.Load<Texture2D>(dotTextureName);
             }
+
+            // The label, its padding, then the dots, each as wide as the label is high, as Draw
+            // lays them out.
+            width = dotTexture != null ? base.Width * 1.05f + NUM_DOTS * Height : base.Width;
         }
 
         public override bool AllowLeftRightInput

@@ -210,6 +210,7 @@ namespace ObdaRix.Sound
                 // again.
                 if (this.musicCue != null && this.musicCue.IsStopped)
                 {
+                    this.musicCue.Dispose();
                     this.musicCue = null;
                 }
 
@@ -218,6 +219,7 @@ namespace ObdaRix.Sound
                     Cue c = this.cues[j];
                     if (c.IsStopped)
                     {
+                        c.Dispose();
                         this.cues.RemoveAt(j);
                         // Step back after a removal so the element that shifted into this slot is
                         // still checked.
@@ -240,6 +242,7 @@ namespace ObdaRix.Sound
 
                 foreach (string key in deleteKeys)
                 {
+                    this.uniqueCues[key].Dispose();
                     this.uniqueCues.Remove(key);
                 }
             }

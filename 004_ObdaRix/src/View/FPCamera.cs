@@ -70,7 +70,7 @@ namespace ObdaRix.View
             Matrix rollRot = Matrix.CreateFromAxisAngle(forward, rollDelta);
             // Pitch turns about the horizontal axis made from forward and the yaw axis, so looking
             // up or down never tips the yaw axis.
-            Matrix pitchRot = Matrix.CreateFromAxisAngle(Vector3.Cross(forward, yawAxis), pitchDelta);
+            Matrix pitchRot = Matrix.CreateFromAxisAngle(Vector3.Cross(forward, yawAxis).GetNormalized(), pitchDelta);
 
             // Up is changed only by yaw and roll, and forward only by yaw and pitch. Up is not
             // renormalized here.

@@ -55,7 +55,8 @@ namespace ObdaRix.View
             height = _height;
             center = new Vector2(_position.X, _position.Y);
 
-            SetView(_position, Up, Forward);
+            // The view keeps only the depth; the projection is centred on the position's X and Y.
+            SetView(new Vector3(0, 0, _position.Z), Up, Forward);
             UpdateProjection();
         }
         #endregion
