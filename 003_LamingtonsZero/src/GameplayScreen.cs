@@ -622,6 +622,10 @@ namespace Lamingtons_Zero
 
             CalculateNextEnemySpawnTime();
             CalculateNextPowerupSpawnTime();
+
+            // Play may be drawn before its next update, so the HUD takes in the new level's state
+            // now, with zero elapsed time.
+            hud.Update(new GameTime());
         }
 
         /// <summary>

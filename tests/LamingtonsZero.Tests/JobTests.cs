@@ -339,7 +339,13 @@ public class JobTests
 		g.Press(1, "A");
 		g.Until(() => g.Top() is TutorialScreen, "the next level's tutorial");
 		Assert.Equal(6, g.Run(() => Manager.CurrentLevelNumber));
-		g.DismissTutorials();
+		g.Run(() => // the tutorial's A, then a draw before play has had an update
+		{
+			GameScreen tutorial = g.Top();
+			tutorial.ExitScreen();
+			Call(Gameplay, "OnTutorialFinished", tutorial, EventArgs.Empty);
+			GameCore.ScreenManager.Draw(new GameTime());
+		});
 
 		for (int attempt = 0; attempt < 2; attempt++)
 		{
