@@ -44,7 +44,7 @@ namespace Lamingtons_Zero
             nextCycleTime -= gameTime.GetElapsedSeconds();
             if ( nextCycleTime <= 0 )
             {
-                nextCycleTime = RangeExtensions.Next( CYCLE_TIME );
+                nextCycleTime = CYCLE_TIME.Next();
                 // Adding 1 or 2 (Next's upper bound is exclusive) modulo 3 always gives a weakness
                 // different from the current one, e.g. 2 + 2 = 4 % 3 = 1. This assumes DamageType
                 // values 0 to 2.

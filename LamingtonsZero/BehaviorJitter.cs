@@ -55,7 +55,7 @@ namespace Lamingtons_Zero
             nextJitterTime -= gameTime.GetElapsedSeconds();
             if ( nextJitterTime <= 0 )
             {
-                nextJitterTime = RangeExtensions.Next( JITTER_TIME );
+                nextJitterTime = JITTER_TIME.Next();
                 flip = !flip;
             }
         }

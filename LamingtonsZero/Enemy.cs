@@ -340,7 +340,7 @@ namespace Lamingtons_Zero
                 renderBack.RelativeToParent = true;
                 renderBack.Texture = textureGlow;
                 renderBack.SetEffect("effects/TextureRipple", "TextureRipple");
-                renderBack.SetEffectParams = renderBack.SetEffectParams + SetBackEffectParams;
+                renderBack.SetEffectParams += SetBackEffectParams;
                 renderFront = GameCore.PoolManager.Get<CustomRectangle>();
                 renderFront.Initialize(null, worldSize.X, worldSize.Y);
                 renderFront.RelativeToParent = true;
@@ -348,7 +348,7 @@ namespace Lamingtons_Zero
                 if ((enemyType == EnemyType.Boss) || (enemyType == EnemyType.FinalBoss))
                 {
                     renderFront.SetEffect("effects/PulseHighlight", "PulseHighlight");
-                    renderFront.SetEffectParams = renderFront.SetEffectParams + SetFrontEffectParams;
+                    renderFront.SetEffectParams += SetFrontEffectParams;
                 }
                 multiShape.AddShape(renderBack);
                 multiShape.AddShape(renderFront);
@@ -706,12 +706,12 @@ namespace Lamingtons_Zero
 
         public override void OnCollision(WorldObject collidingObject, string hitCue)
         {
-            Projectile item = collidingObject as Projectile;
-            if (item != null)
+            Projectile projectile = collidingObject as Projectile;
+            if (projectile != null)
             {
                 // A hit counts if the enemy has no single weakness, the colour matches, the shot
                 // is a freeze shot, or the enemy is already frozen.
-                if (((weakness == DamageType.Both) || (item.DamageType == weakness)) || (item.WeaponType == FireMode.Freeze) || IsFrozen) // Only take damage if the projectile matches the weakness, is a freeze shot, or the enemy is frozen.
+                if (((weakness == DamageType.Both) || (projectile.DamageType == weakness)) || (projectile.WeaponType == FireMode.Freeze) || IsFrozen) // Only take damage if the projectile matches the weakness, is a freeze shot, or the enemy is frozen.
                 {
                     // Entering and dying enemies take no damage, though they still reach here if
                     // collided.
@@ -733,14 +733,14 @@ namespace Lamingtons_Zero
                         }
                         // Health never goes below zero. Death itself is triggered in the next
                         // UpdateNormal.
-                        currentHealth = Math.Max(0, currentHealth - item.Damage);
+                        currentHealth = Math.Max(0, currentHealth - projectile.Damage);
                         // Frozen enemies skip the hit bounce and enlargement.
                         hitReactionRemaining = IsFrozen ? 0 : HIT_REACTION_DURATION;
                         // A killing blow does not freeze the enemy, change its direction or start
                         // a teleport.
                         if (currentHealth > 0)
                         {
-                            if (item.WeaponType == FireMode.Freeze)
+                            if (projectile.WeaponType == FireMode.Freeze)
                             {
                                 freezeRemaining = FREEZE_DURATION;
                             }

@@ -114,7 +114,7 @@ namespace Lamingtons_Zero
             {
                 muzzleFlashEmitter = GameCore.PoolManager.Get<ParticleEmitter>();
                 muzzleFlashEmitter.WorldTranslation = WorldTranslation;
-                muzzleFlashEmitter.Initialize(projectileParams.muzzleFlashEffectName, true, Vector3Extensions.GetNormalized(velocity));
+                muzzleFlashEmitter.Initialize(projectileParams.muzzleFlashEffectName, true, velocity.GetNormalized());
                 GameCore.WorldManager.AddWorldObject(muzzleFlashEmitter);
             }
         }
