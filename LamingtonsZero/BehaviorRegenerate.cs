@@ -154,23 +154,23 @@ namespace Lamingtons_Zero
         {
             if (regenerateTimeRemaining > 0)
             {
-                float alpha2;
+                float phaseAlpha;
                 if (regenerateTimeRemaining > HOLD_TIME + FADE_TIME)
                 {
                     // Time counts down, so alpha rises from 0 to 1 during the grow phase, stays at
                     // 1 while holding, and falls back to 0 during the fade.
-                    alpha2 = MathHelper.Lerp(1, 0, (regenerateTimeRemaining - HOLD_TIME - FADE_TIME) / GROW_TIME);
+                    phaseAlpha = MathHelper.Lerp(1, 0, (regenerateTimeRemaining - HOLD_TIME - FADE_TIME) / GROW_TIME);
                 }
                 else if (regenerateTimeRemaining < FADE_TIME)
                 {
-                    alpha2 = MathHelper.Lerp(0, 1, regenerateTimeRemaining / FADE_TIME);
+                    phaseAlpha = MathHelper.Lerp(0, 1, regenerateTimeRemaining / FADE_TIME);
                 }
                 else
                 {
-                    alpha2 = 1;
+                    phaseAlpha = 1;
                 }
                 // Capped at half of the pulsing alpha passed in.
-                renderRegen.SetColor(new Color(Color.White, alpha2 * alpha * 0.5f));
+                renderRegen.SetColor(new Color(Color.White, phaseAlpha * alpha * 0.5f));
                 angle = (angle + MathHelper.TwoPi * gameTime.GetElapsedSeconds() * REGENERATE_PROPORTION) % MathHelper.TwoPi;
                 renderRegen.WorldTransform = Matrix.CreateFromAxisAngle(Vector3.Backward, angle) * translation;
             }

@@ -47,8 +47,7 @@ namespace Lamingtons_Zero
             // to credits6.
             for ( int i = 1; i <= NUM_CREDITS; i++ )
             {
-                Texture2D temp = gameContent.Load<Texture2D>( "images/menus/credits/credits" + i.ToString() );
-                credits.Add( temp );
+                credits.Add( gameContent.Load<Texture2D>( "images/menus/credits/credits" + i.ToString() ) );
             }
 
             GameCore.ActionPromptManager.AddPrompt( PromptPosition.Lower,
@@ -114,11 +113,11 @@ namespace Lamingtons_Zero
             // s.
             if ( timeRemaining > (FADE_OUT_TIME + SHOW_TIME))                   // fade in
             {
-                alpha = MathHelper.Lerp( 1.0f, 0.0f, ((float)(timeRemaining - FADE_OUT_TIME - SHOW_TIME) / FADE_IN_TIME) );
+                alpha = MathHelper.Lerp( 1.0f, 0.0f, ((timeRemaining - FADE_OUT_TIME - SHOW_TIME) / FADE_IN_TIME) );
             }
             else if ( timeRemaining < FADE_OUT_TIME && currentCredit < credits.Count - 1 )                      // fade out
             {
-                alpha = MathHelper.Lerp( 0.0f, 1.0f, ((float)timeRemaining / FADE_OUT_TIME) );
+                alpha = MathHelper.Lerp( 0.0f, 1.0f, (timeRemaining / FADE_OUT_TIME) );
             }
 
 			spriteBatch.Draw ( texBackground, Vector2.Zero, Color.White);

@@ -43,7 +43,6 @@ namespace Lamingtons_Zero
             {
                 Rectangle titleSafeArea = GameCore.TitleSafeArea;
                 text = gameplayScreen.EnemiesRemaining.ToString() + " TO GO";
-                Vector2 textS = HUD.FontLarge.MeasureString(text);
                 // Replaces the constructor's YOFFSET position with the top centre of the safe
                 // area. DrawTextCentered receives the centre point.
                 position = new Vector2(titleSafeArea.X + titleSafeArea.Width * 0.5f, titleSafeArea.Y);
@@ -54,8 +53,8 @@ namespace Lamingtons_Zero
 
                 // The fraction of enemies still left. For example, 4 of 20 gives 0.2, which starts
                 // the pulse, as does a single remaining enemy.
-                float percenInserted = (float)gameplayScreen.EnemiesRemaining / (float)gameplayScreen.CurrentLevel.TotalEnemies;
-                float alpha = (percenInserted <= 0.2f || gameplayScreen.EnemiesRemaining <= 1) ? Utils.GetPulseInterpolation(0.3f, gameTime, 0.3f, 1f) : 1f;
+                float fractionRemaining = (float)gameplayScreen.EnemiesRemaining / (float)gameplayScreen.CurrentLevel.TotalEnemies;
+                float alpha = (fractionRemaining <= 0.2f || gameplayScreen.EnemiesRemaining <= 1) ? Utils.GetPulseInterpolation(0.3f, gameTime, 0.3f, 1f) : 1f;
                 color = new Color(Color.White, alpha);
             }
         }

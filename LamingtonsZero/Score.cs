@@ -170,8 +170,8 @@ namespace Lamingtons_Zero
             {
                 // The bonus falls linearly from TimeBonus to 0 as takeover reaches the threshold.
                 // Past the threshold it goes negative and is clamped below.
-                float currentBonus = (currentLevel.TimeBonus * (1.0f - takeover / currentLevel.TakeoverThreshold));
-                this.currentBonus = ObdaRix.Helper.Utils.RoundUp( (int)Math.Max( 0, currentBonus ), 2 );
+                float bonus = (currentLevel.TimeBonus * (1.0f - takeover / currentLevel.TakeoverThreshold));
+                this.currentBonus = ObdaRix.Helper.Utils.RoundUp( (int)Math.Max( 0, bonus ), 2 );
             }
             else
             {
