@@ -16,8 +16,8 @@ namespace Lamingtons_Zero
         const float AREA_ASPECT_RATIO = 0.5625f;
         const float AREA_MAX_X = 100f;
         const float AREA_MAX_Y = 56.25f;
-        private Vector3 areaMax = new Vector3(100, 56.25f, 0);
-        private Vector3 areaMin = new Vector3(-100, -56.25f, 0);
+        private Vector3 areaMax = new Vector3(AREA_MAX_X, AREA_MAX_Y, 0);
+        private Vector3 areaMin = new Vector3(-AREA_MAX_X, -AREA_MAX_Y, 0);
         public Vector3 AreaMin { get { return areaMin; } }
         public Vector3 AreaMax { get { return areaMax; } }
         public float AreaAspectRatio { get { return AREA_ASPECT_RATIO; } }

@@ -77,7 +77,7 @@ namespace Lamingtons_Zero
 			texture = content.Load<Texture2D>(textureName);
 			// The origin is the texture centre, so scaling in Draw grows the image outward from
 			// position rather than from its top-left corner.
-			rotationOrigin = new Vector2( (float) texture.Width*0.5f, (float) texture.Height*0.5f );
+			rotationOrigin = new Vector2( texture.Width*0.5f, texture.Height*0.5f );
 		}
 
 		/// <summary>

@@ -86,7 +86,7 @@ namespace Lamingtons_Zero
             takeoverBar = content.Load<Texture2D>( "images/hud/takeoverBar" );
 
             Rectangle titleSafeArea = GameCore.TitleSafeArea;
-            barPosition = new Vector2((float) (titleSafeArea.X + titleSafeArea.Width - takeoverBar.Width), (float) (titleSafeArea.Y));
+            barPosition = new Vector2(titleSafeArea.X + titleSafeArea.Width - takeoverBar.Width, titleSafeArea.Y);
         }
 
         /// <summary>

@@ -82,12 +82,12 @@ namespace Lamingtons_Zero
             Vector3 leftWorld = GameCore.Camera.GetWorldPos(new Vector2(v.X, v.Y + v.Height), distToWeapon);
             // Weapons come from the pool and are registered with the world, so OnDestroy must flag
             // them rather than only drop them.
-            leftWeapon = (Weapon)GameCore.PoolManager.Get<Weapon>();
+            leftWeapon = GameCore.PoolManager.Get<Weapon>();
             leftWeapon.Initialize(leftWorld, leftEnd, WeaponSide.Left);
             GameCore.WorldManager.AddWorldObject(leftWeapon);
 
             Vector3 rightWorld = GameCore.Camera.GetWorldPos(new Vector2(v.X+v.Width, v.Y + v.Height), distToWeapon);
-            rightWeapon = (Weapon)GameCore.PoolManager.Get<Weapon>();
+            rightWeapon = GameCore.PoolManager.Get<Weapon>();
             rightWeapon.Initialize(rightWorld, rightEnd, WeaponSide.Right);
             GameCore.WorldManager.AddWorldObject(rightWeapon);
         }
@@ -105,7 +105,7 @@ namespace Lamingtons_Zero
 
         public void OnHit(Vector3 hitPos)
         {
-            hitIncapTimeRemaining = 0;
+            hitIncapTimeRemaining = HIT_INCAP_TIME;
 
             MyGameCore.GameManager.GameplayScreen.HUD.DoSplat(hitPos);
         }

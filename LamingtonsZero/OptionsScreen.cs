@@ -190,7 +190,7 @@ namespace Lamingtons_Zero
 				wheelRotation,
 				wheelOrigin,
 				4.0f, // larger number for larger wheel
-				0,
+				SpriteEffects.None,
 				0f);
 			
 			
