@@ -156,11 +156,11 @@ namespace ObdaRix.Helper
         /// <summary>
         /// Converts from radians to degrees.
         /// </summary>
-        /// <param name="degrees">Value in radians</param>
+        /// <param name="radians">Value in radians</param>
         /// <returns>Value in degrees (0-360 or 0 to 2pi)</returns>
-        public static float Rad2Deg(float degrees)
+        public static float Rad2Deg(float radians)
         {
-            return degrees * 57.29578f;
+            return radians * 57.29578f;
         }
 
         /// <summary>
@@ -199,7 +199,7 @@ namespace ObdaRix.Helper
         {
             int remove = (int)Math.Pow(10, zeros);
 
-            float d = (float)value / remove;
+            float d = value / remove;
             // For example, zeros of 2 turns 1201 into 1300, while 1200 stays 1200.
             return (int)(Math.Ceiling(d) * remove);
         }

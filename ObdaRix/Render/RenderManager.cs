@@ -96,8 +96,8 @@ namespace ObdaRix.Render
 
         Viewport defaultViewport = GameCore.Viewport;
         private PostEffects postEffects = new PostEffects();
-        private RenderManager.AlphaSorter alphaSort = new RenderManager.AlphaSorter();
-        private RenderManager.OpaqueSorter opaqueSort = new RenderManager.OpaqueSorter();
+        private AlphaSorter alphaSort = new AlphaSorter();
+        private OpaqueSorter opaqueSort = new OpaqueSorter();
         private float maxPointSize = 1.0f;
         private SpriteBatch spriteBatch;
 

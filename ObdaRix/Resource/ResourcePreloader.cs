@@ -82,10 +82,10 @@ namespace ObdaRix.Resource
         {
             if (currentPosition < definitions.Count)
             {
-                string directory = definitions[currentPosition];
+                string assetName = definitions[currentPosition];
                 // Assets are loaded as object, so any content type is accepted; the content
                 // manager caches them for later typed loads.
-                content.Load<object>(directory);
+                content.Load<object>(assetName);
                 currentPosition++;
 
                 return true;

@@ -236,7 +236,7 @@ namespace ObdaRix.Screen
         {
             // Elapsed time is doubled, so the focus fade takes half a second to go fully in or
             // out.
-            float elapsed = (float)gameTime.GetElapsedSeconds() * 2.0f;
+            float elapsed = gameTime.GetElapsedSeconds() * 2.0f;
 
             if (hasFocus)
             {
