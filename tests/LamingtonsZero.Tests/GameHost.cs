@@ -35,7 +35,7 @@ public sealed class GameHost : IDisposable
 	public MyGameCore Game;
 	public long Frame; // frames drawn
 	public double Seconds; // game time, summed over the updates
-	public Action Watch; // runs on the game thread each frame
+	public Action Watch; // runs on the game thread each update
 	readonly ConcurrentQueue<Action> actions = new ConcurrentQueue<Action>();
 	readonly Thread thread;
 	Exception crash;
@@ -53,11 +53,11 @@ public sealed class GameHost : IDisposable
 			string top = GameCore.ScreenManager == null ? null : host.Screens().LastOrDefault()?.GetType().Name;
 			if (top != null && (host.TopHistory.Count == 0 || host.TopHistory[^1] != top))
 				host.TopHistory.Add(top);
+			host.Watch?.Invoke();
 			if (!drawn)
 				return;
 			drawn = false;
 			host.Frame++;
-			host.Watch?.Invoke();
 			while (host.actions.TryDequeue(out Action action))
 				action();
 		}

@@ -217,17 +217,21 @@ public class JobTests
 	public void Tutorials_show_one_at_a_time_with_their_voice_and_play_starts_after_the_last()
 	{
 		g.Run(() => Manager.UseVoicePrompts = true);
-		g.Show(() => { Manager.CurrentLevelNumber = 1; return new GameplayScreen(); });
 		string voice = null;
 		GameScreen first = null;
-		g.Until(() =>
+		g.Show(() =>
 		{
-			first = g.Top() as TutorialScreen;
-			voice = UniqueCues().GetValueOrDefault("voice")?.Name;
-			if (first != null)
-				Pad(1, "press", "A"); // too early: it stays
-			return first != null;
-		}, "a tutorial");
+			g.Watch = () => // from the first update on, as the voice is short
+			{
+				voice ??= UniqueCues().GetValueOrDefault("voice") is Cue { IsStopped: false } cue ? cue.Name : null;
+				if (first == null && (first = g.Top() as TutorialScreen) != null)
+					Pad(1, "press", "A"); // too early: it stays
+			};
+			Manager.CurrentLevelNumber = 1;
+			return new GameplayScreen();
+		});
+		g.Until(() => first != null, "a tutorial");
+		g.Watch = null;
 		Assert.Equal("voice_tut11_2", voice); // the two-player tutorial before it is skipped
 		g.Frames(3);
 		g.Run(() => Pad(1, "release", "A"));
@@ -419,12 +423,17 @@ public class JobTests
 			LocalPlayer player = g.Run(() => (LocalPlayer)GameCore.WorldManager.LocalPlayer);
 			var (left, right) = g.Run(() => (player.LeftCrosshairPos, player.RightCrosshairPos));
 			Assert.True(left.X < 0 && right.X > 0, "the crosshairs start apart");
-			g.Run(() => { Pad(1, "stick", "left", "-1", "0"); Pad(2, "stick", "right", "0", "1"); });
-			g.Until(() => player.LeftCrosshairPos.X < left.X - 10 && player.RightCrosshairPos.Y > right.Y + 10, "both crosshairs move");
-			g.Run(() => { Pad(1, "stick", "left", "0", "0"); Pad(2, "stick", "right", "0", "0"); });
+			g.Run(() => Pad(1, "stick", "left", "-1", "0"));
+			g.Until(() => player.LeftCrosshairPos.X < left.X - 10, "pad one moves the left crosshair");
+			g.Run(() => Pad(1, "stick", "left", "0", "0"));
 			g.Frames(2);
 			var (left2, right2) = g.Run(() => (player.LeftCrosshairPos, player.RightCrosshairPos));
-			Assert.True(Math.Abs(left2.Y - left.Y) < 1 && Math.Abs(right2.X - right.X) < 1, "each pad moves only its own crosshair");
+			Assert.Equal(right, right2); // each pad moves only its own crosshair
+			g.Run(() => Pad(2, "stick", "right", "0", "1"));
+			g.Until(() => player.RightCrosshairPos.Y > right.Y + 10, "pad two moves the right crosshair");
+			g.Run(() => Pad(2, "stick", "right", "0", "0"));
+			g.Frames(2);
+			Assert.Equal(left2, g.Run(() => player.LeftCrosshairPos));
 			foreach (var (pad, colour) in new[] { (1, DamageType.Blue), (2, DamageType.Red) })
 			{
 				g.Run(() => Pad(pad, "trigger", "right", "1"));

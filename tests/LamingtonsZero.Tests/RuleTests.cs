@@ -207,11 +207,14 @@ public class RuleTests
 		var cluster = new HashSet<Projectile>();
 		int clusterShots = 0;
 		bool single = false;
-		void See() // counts each projectile as it appears
+		void See() // counts each projectile as it appears; a pooled one counts again once it has left the world
 		{
 			var now = g.World().OfType<Projectile>().Where(p => p.DamageType == DamageType.Blue).ToList();
-			clusterShots += now.Count(p => p.WeaponType == FireMode.Cluster && !cluster.Contains(p));
-			cluster = now.Where(p => p.WeaponType == FireMode.Cluster).ToHashSet();
+			foreach (Projectile p in now.Where(p => p.WeaponType == FireMode.Cluster && cluster.Add(p)))
+			{
+				clusterShots++;
+				p.AboutToDestroy += (sender, e) => cluster.Remove(p);
+			}
 			single |= now.Any(p => p.WeaponType == FireMode.Single);
 		}
 		g.Watch = See;
