@@ -231,11 +231,12 @@ public class RuleTests
 			powerup.Initialize(new Vector3(from.X, from.Y, 0) + Vector3.Normalize(new Vector3(to.X - from.X, to.Y - from.Y, 0)) * 45, Vector3.Zero, FireMode.Freeze);
 			GameCore.WorldManager.AddWorldObject(powerup);
 			right.StartFiring();
+			g.Watch = () => { if (right.FireMode == FireMode.Freeze) right.StopFiring(); };
 		});
 		g.Until(() => right.FireMode == FireMode.Freeze, "a red shot takes the freeze powerup for the right weapon", 5);
 		g.Run(() =>
 		{
-			right.StopFiring();
+			g.Watch = null;
 			Assert.Equal(15, right.MaxAmmo);
 			Assert.InRange(right.AmmoRemaining, 13, 15); // refilled, and maybe fired since
 			Assert.Equal(FireMode.Single, left.FireMode);
